@@ -561,7 +561,7 @@ namespace BallDodge
                 if (currentState==GAMESTATE.LOSE)
                 {
                     spriteBatch.Draw(gameOverScreen, screenRect, Color.White);
-                    spriteBatch.DrawString(font, "Press Start to try again",new Vector2((float)(0.45*tsa.Width), (float)(0.7*tsa.Width)), Color.White);
+                    spriteBatch.DrawString(font, "Press Start to try again",new Vector2((float)(0.45*tsa.Width), (float)(0.7*tsa.Height)), Color.White);
 
                     if (newhigh)
                         spriteBatch.DrawString(font,"New High Score!", newhspos , Color.White);
@@ -606,7 +606,7 @@ namespace BallDodge
             _audioEngine.Update();
             gameplay = _soundEffectsSoundBank.GetCue("Gameplay");
             menuMusic = _soundEffectsSoundBank.GetCue("Menu");
-             newhspos = new Vector2((float)(0.32*tsa.Width),(float)(0.4*tsa.Width));
+             newhspos = new Vector2((float)(0.32*tsa.Width),(float)(0.4*tsa.Height));
         }
     }
 }
