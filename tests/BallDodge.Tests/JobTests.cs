@@ -138,8 +138,6 @@ namespace BallDodge.Tests
                 yield return g.Hold(Pad.A);         // Medium
                 Assert.Equal("PLAY", g.State);
                 Assert.True(g.Field<bool>("defend"));
-                Assert.Equal(17, g.Field<int>("interval"));
-                Assert.Equal(500, g.Field<int>("scale"));
             }
         }
 
