@@ -50,19 +50,19 @@ namespace BallDodge {
         Vector2 balldodge = new Vector2(350, 275);
         Vector2 penkinProtect = new Vector2(350, 300);
         Vector2 gamemodeback = new Vector2(350, 325);
-        Vector2 diffpos = new Vector2(350, 275);
+        Vector2 selectpos = new Vector2(350, 275);
         Vector2 backpos = new Vector2(350, 300);
         Vector2 helppos = new Vector2(350, 325);
         Vector2 quitpos = new Vector2(350, 350);
         Vector2 back2pos = new Vector2(350, 300);
-        Vector2 penkinpos = new Vector2(350, 275);
+        Vector2 expertpos = new Vector2(350, 275);
         Vector2 hardpos = new Vector2(350, 250);
         Vector2 mediumpos = new Vector2(350, 225);
         Vector2 easypos = new Vector2(350, 200);
 
         //Pause menu
         Vector2 resumepos = new Vector2(350, 250);
-        Vector2 diffselpos = new Vector2(350, 275);
+        Vector2 mainmenupos = new Vector2(350, 275);
         Rectangle pausebg = new Rectangle(300, 200, 200, 150);
         Texture2D helpScreen;
         public Menu(SpriteFont toFont, Texture2D sprite,
@@ -92,7 +92,7 @@ namespace BallDodge {
             }
             if (currentState == MENUSTATE.MAIN)
             {
-                sb.DrawString(font, "Select Game", diffpos, Color.Black);
+                sb.DrawString(font, "Select Game", selectpos, Color.Black);
                 sb.DrawString(font, "Back to splash screen", backpos, Color.Black);
                 sb.DrawString(font, "Controls", helppos, Color.Black);
                 sb.DrawString(font, "Quit", quitpos, Color.Black);
@@ -100,7 +100,7 @@ namespace BallDodge {
             }
             else if (currentState == MENUSTATE.DIFFICULTY)
             {
-                sb.DrawString(font, "Expert", penkinpos, Color.Black);
+                sb.DrawString(font, "Expert", expertpos, Color.Black);
                 sb.DrawString(font, "Hard", hardpos, Color.Black);
                 sb.DrawString(font, "Medium", mediumpos, Color.Black);
                 sb.DrawString(font, "Easy", easypos, Color.Black);
@@ -112,21 +112,21 @@ namespace BallDodge {
             }
         }
 
-        public bool Update(GamePadState gs, GamePadState oldKS)
+        public bool Update(GamePadState gs, GamePadState oldGS)
         {
             if (currentState == MENUSTATE.GAMEMODE)
             {
-                if ((gs.IsButtonDown(Buttons.DPadUp) && !oldKS.IsButtonDown(Buttons.DPadUp))
-                    || (gs.ThumbSticks.Left.Y > 0 && oldKS.ThumbSticks.Left.Y <= 0))
+                if ((gs.IsButtonDown(Buttons.DPadUp) && !oldGS.IsButtonDown(Buttons.DPadUp))
+                    || (gs.ThumbSticks.Left.Y > 0 && oldGS.ThumbSticks.Left.Y <= 0))
                 {
                     currentGame = ((GAMEMODE)Math.Abs(((int)currentGame + 2) % 3));
                 }
-                else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldKS.IsButtonDown(Buttons.DPadDown))
-                    || (gs.ThumbSticks.Left.Y < 0 && oldKS.ThumbSticks.Left.Y >= 0))
+                else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldGS.IsButtonDown(Buttons.DPadDown))
+                    || (gs.ThumbSticks.Left.Y < 0 && oldGS.ThumbSticks.Left.Y >= 0))
                 {
                     currentGame = ((GAMEMODE)Math.Abs(((int)currentGame + 1) % 3));
                 }
-                else if (gs.IsButtonDown(Buttons.A) && !oldKS.IsButtonDown(Buttons.A))
+                else if (gs.IsButtonDown(Buttons.A) && !oldGS.IsButtonDown(Buttons.A))
                 {
                     if (currentGame == GAMEMODE.BACK)
                     {
@@ -141,17 +141,17 @@ namespace BallDodge {
             }
             else if (currentState == MENUSTATE.MAIN)
             {
-                if ((gs.IsButtonDown(Buttons.DPadUp) && !oldKS.IsButtonDown(Buttons.DPadUp))
-                    || (gs.ThumbSticks.Left.Y > 0 && oldKS.ThumbSticks.Left.Y <= 0))
+                if ((gs.IsButtonDown(Buttons.DPadUp) && !oldGS.IsButtonDown(Buttons.DPadUp))
+                    || (gs.ThumbSticks.Left.Y > 0 && oldGS.ThumbSticks.Left.Y <= 0))
                 {
                     currentMainMenuSelection = ((MAINMENUOPTIONS)Math.Abs(((int)currentMainMenuSelection + 3) % 4));
                 }
-                else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldKS.IsButtonDown(Buttons.DPadDown))
-                    || (gs.ThumbSticks.Left.Y < 0 && oldKS.ThumbSticks.Left.Y >= 0))
+                else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldGS.IsButtonDown(Buttons.DPadDown))
+                    || (gs.ThumbSticks.Left.Y < 0 && oldGS.ThumbSticks.Left.Y >= 0))
                 {
                     currentMainMenuSelection = ((MAINMENUOPTIONS)(((int)currentMainMenuSelection + 1) % 4));
                 }
-                else if (gs.IsButtonDown(Buttons.A) && !oldKS.IsButtonDown(Buttons.A))
+                else if (gs.IsButtonDown(Buttons.A) && !oldGS.IsButtonDown(Buttons.A))
                 {
                     if (currentMainMenuSelection == MAINMENUOPTIONS.SELECT)
                     {
@@ -175,17 +175,17 @@ namespace BallDodge {
             }
             else if (currentState == MENUSTATE.DIFFICULTY)
             {
-                if ((gs.IsButtonDown(Buttons.DPadUp) && !oldKS.IsButtonDown(Buttons.DPadUp))
-                    || (gs.ThumbSticks.Left.Y > 0 && oldKS.ThumbSticks.Left.Y <= 0))
+                if ((gs.IsButtonDown(Buttons.DPadUp) && !oldGS.IsButtonDown(Buttons.DPadUp))
+                    || (gs.ThumbSticks.Left.Y > 0 && oldGS.ThumbSticks.Left.Y <= 0))
                 {
                     currentDifficultyMenuSelection = ((DIFFICULTYMENUOPTIONS)Math.Abs(((int)currentDifficultyMenuSelection + 4) % 5));
                 }
-                else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldKS.IsButtonDown(Buttons.DPadDown))
-                    || (gs.ThumbSticks.Left.Y < 0 && oldKS.ThumbSticks.Left.Y >= 0))
+                else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldGS.IsButtonDown(Buttons.DPadDown))
+                    || (gs.ThumbSticks.Left.Y < 0 && oldGS.ThumbSticks.Left.Y >= 0))
                 {
                     currentDifficultyMenuSelection = ((DIFFICULTYMENUOPTIONS)(((int)currentDifficultyMenuSelection + 1) % 5));
                 }
-                else if (gs.IsButtonDown(Buttons.A) && !oldKS.IsButtonDown(Buttons.A))
+                else if (gs.IsButtonDown(Buttons.A) && !oldGS.IsButtonDown(Buttons.A))
                 {
                     if (currentDifficultyMenuSelection == DIFFICULTYMENUOPTIONS.BACK)
                     {
@@ -202,10 +202,10 @@ namespace BallDodge {
                 }
             }
             else if (currentState == MENUSTATE.HELP) {
-                if (    (!oldKS.IsButtonDown(Buttons.A)     && gs.IsButtonDown(Buttons.A))
-                    ||  (!oldKS.IsButtonDown(Buttons.B)     && gs.IsButtonDown(Buttons.B))
-                    ||  (!oldKS.IsButtonDown(Buttons.X)     && gs.IsButtonDown(Buttons.X))
-                    ||  (!oldKS.IsButtonDown(Buttons.Y)     && gs.IsButtonDown(Buttons.Y))) {
+                if (    (!oldGS.IsButtonDown(Buttons.A)     && gs.IsButtonDown(Buttons.A))
+                    ||  (!oldGS.IsButtonDown(Buttons.B)     && gs.IsButtonDown(Buttons.B))
+                    ||  (!oldGS.IsButtonDown(Buttons.X)     && gs.IsButtonDown(Buttons.X))
+                    ||  (!oldGS.IsButtonDown(Buttons.Y)     && gs.IsButtonDown(Buttons.Y))) {
                     currentState = MENUSTATE.MAIN;  
                 }
 
@@ -227,19 +227,19 @@ namespace BallDodge {
             return difficulty;
         }
 
-        public bool UpdatePauseMenu(GamePadState gs, GamePadState oldKS)
+        public bool UpdatePauseMenu(GamePadState gs, GamePadState oldGS)
         {
-            if ((gs.IsButtonDown(Buttons.DPadUp) && !oldKS.IsButtonDown(Buttons.DPadUp))
-                    || (gs.ThumbSticks.Left.Y > 0 && oldKS.ThumbSticks.Left.Y <= 0))
+            if ((gs.IsButtonDown(Buttons.DPadUp) && !oldGS.IsButtonDown(Buttons.DPadUp))
+                    || (gs.ThumbSticks.Left.Y > 0 && oldGS.ThumbSticks.Left.Y <= 0))
             {
                 currentPauseMenuSelection = ((PAUSEMENUOPTIONS)(((int)currentPauseMenuSelection + 1) % 2));
             }
-            else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldKS.IsButtonDown(Buttons.DPadDown))
-                || (gs.ThumbSticks.Left.Y < 0 && oldKS.ThumbSticks.Left.Y >= 0))
+            else if ((gs.IsButtonDown(Buttons.DPadDown) && !oldGS.IsButtonDown(Buttons.DPadDown))
+                || (gs.ThumbSticks.Left.Y < 0 && oldGS.ThumbSticks.Left.Y >= 0))
             {
                 currentPauseMenuSelection = ((PAUSEMENUOPTIONS)(((int)currentPauseMenuSelection + 1) % 2));
             }
-            else if (gs.IsButtonDown(Buttons.A) && !oldKS.IsButtonDown(Buttons.A))
+            else if (gs.IsButtonDown(Buttons.A) && !oldGS.IsButtonDown(Buttons.A))
             {
                 if (currentPauseMenuSelection == PAUSEMENUOPTIONS.RESUME)
                 {
@@ -260,7 +260,7 @@ namespace BallDodge {
         {
             sb.Draw(blankbox, pausebg, Color.White);
             sb.DrawString(font, "Resume", resumepos, Color.Black);
-            sb.DrawString(font, "Main Menu", diffselpos, Color.Black);
+            sb.DrawString(font, "Main Menu", mainmenupos, Color.Black);
             sb.Draw(arrow, new Vector2(320, 260 + (int)currentPauseMenuSelection * 25), Color.White);
         }
 

@@ -28,39 +28,39 @@ namespace BallDodge
             isJumping = true;
         }
 
-        public void Update(GamePadState ks, GamePadState oldKS)
+        public void Update(GamePadState gs, GamePadState oldGS)
         {
 
-            if ((ks.IsButtonDown(Buttons.DPadLeft) || ks.ThumbSticks.Left.X < 0) && velocity.X > -10)
+            if ((gs.IsButtonDown(Buttons.DPadLeft) || gs.ThumbSticks.Left.X < 0) && velocity.X > -10)
             {
                 velocity.X -= 4;
             }
-            else if ((ks.IsButtonDown(Buttons.DPadRight) || ks.ThumbSticks.Left.X > 0) && velocity.X < 10)
+            else if ((gs.IsButtonDown(Buttons.DPadRight) || gs.ThumbSticks.Left.X > 0) && velocity.X < 10)
             {
                 velocity.X += 4;
             }
-            else if (!oldKS.IsButtonDown(Buttons.DPadLeft) && !oldKS.IsButtonDown(Buttons.DPadRight))
+            else if (!oldGS.IsButtonDown(Buttons.DPadLeft) && !oldGS.IsButtonDown(Buttons.DPadRight))
             {
-                if (oldKS.ThumbSticks.Left.X == 0)
+                if (oldGS.ThumbSticks.Left.X == 0)
                 {
                     velocity.X = 0;
                 }
             }
 
-            if (ks.IsButtonDown(Buttons.A) && !isJumping && !oldKS.IsButtonDown(Buttons.A))
+            if (gs.IsButtonDown(Buttons.A) && !isJumping && !oldGS.IsButtonDown(Buttons.A))
             {
                 velocity.Y -= 18;
                 isJumping = true;
             }
 
-            if (ks.IsButtonDown(Buttons.B) && isJumping)
+            if (gs.IsButtonDown(Buttons.B) && isJumping)
             {
                 velocity.Y += 30;
                 isJumping = false;
             }
 
             // Jump boosting
-            if (ks.IsButtonDown(Buttons.X) && isJumping && count == 0 && velocity.Y <= 0)
+            if (gs.IsButtonDown(Buttons.X) && isJumping && count == 0 && velocity.Y <= 0)
             {
                 velocity.Y = 0f;
                 count = 18;
