@@ -132,8 +132,7 @@ namespace BallDodge
             graphics.PreferredBackBufferWidth = graphics.GraphicsDevice.Viewport.Width;
           
             
-            Viewport vp = graphics.GraphicsDevice.Viewport;
-            tsa = vp.TitleSafeArea;
+            tsa = graphics.GraphicsDevice.Viewport.TitleSafeArea;
             
 
 
