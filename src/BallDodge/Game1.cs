@@ -336,7 +336,7 @@ namespace BallDodge
                     if (toIntervalChange >= scale)
                     {
                         toIntervalChange = 0;
-                        if (interval >= 3)
+                        if (interval >= MIN)
                         {
                             interval--;
                         }
